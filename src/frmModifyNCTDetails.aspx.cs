@@ -650,6 +650,11 @@ public partial class frmModifyNCTDetails : FT.BasePage
             {
 
                 DataRow drModNom = dtNomDet.Rows[0];
+                string strExported = Convert.ToString(drModNom["sExported"]);
+                string strStatus = Convert.ToString(drModNom["nStatus"]);
+                // Mapping the status also resets the checkbox and cell state through
+                // ShowControlsByStatus, so it comes before the text boxes below are filled.
+                string strNCTStatus = GetNCTStatus(Convert.ToInt32(strStatus));
                 txtMFNomineeFName.Text = Convert.ToString(drModNom["NomineeFName"]);
                 txtMFNomineeLName.Text = Convert.ToString(drModNom["NomineeLName"]);
                 txtMFNomineeAdd.Text = Convert.ToString(drModNom["NomineeAddress"]);
@@ -663,11 +668,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
                 txtMFGuardianPANNo.Text = Convert.ToString(drModNom["GuardianPANNo"]);
                 txtMFGuardianDOB.Value = Convert.ToString(drModNom["GuardianDOB"]);
 
-                string strExported = Convert.ToString(drModNom["sExported"]);
-                string strStatus = Convert.ToString(drModNom["nStatus"]);
-                // Mapping the status also resets the checkbox and cell state through
-                // ShowControlsByStatus, after the text boxes above have been filled.
-                string strNCTStatus = GetNCTStatus(Convert.ToInt32(strStatus));
                 lblCRStatus.Text = strNCTStatus;
                 lblRejReason.Text = Convert.ToString(drModNom["Remarks"]);
                 SetNCTId(Convert.ToString(drModNom["nNCTId"]));
@@ -790,6 +790,9 @@ public partial class frmModifyNCTDetails : FT.BasePage
             {
 
                 DataRow drModCon = dtConDet.Rows[0];
+                string strExported = Convert.ToString(drModCon["sExported"]);
+                string strStatus = Convert.ToString(drModCon["nStatus"]);
+                string strNCTStatus = GetNCTStatus(Convert.ToInt32(strStatus));
                 txtAdd1.Text = Convert.ToString(drModCon["sAddress1"]);
                 txtAdd2.Text = Convert.ToString(drModCon["sAddress2"]);
                 txtAdd3.Text = Convert.ToString(drModCon["sAddress3"]);
@@ -806,9 +809,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
                 // would not match the drop-down values.
                 ddlTaxStatus.SelectedValue = Convert.ToString(drModCon["sTaxStatusId"]).Trim();
 
-                string strExported = Convert.ToString(drModCon["sExported"]);
-                string strStatus = Convert.ToString(drModCon["nStatus"]);
-                string strNCTStatus = GetNCTStatus(Convert.ToInt32(strStatus));
                 lblCRStatus.Text = strNCTStatus;
                 lblRejReason.Text = Convert.ToString(drModCon["Remarks"]);
                 SetNCTId(Convert.ToString(drModCon["nNCTId"]));
