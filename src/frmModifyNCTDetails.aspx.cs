@@ -327,11 +327,15 @@ public partial class frmModifyNCTDetails : FT.BasePage
             {
                 drModHM = dsNCTModDet.Tables[1].Rows[0];
             }
+            else if (dsNCTModDet.Tables[0].Rows.Count > 0)
+            {
+                drModHM = dsNCTModDet.Tables[0].Rows[0];
+            }
             else
             {
-                // This fallback still reads Rows[0] of table 0, so that table must have a row
-                // whenever this branch runs.
-                drModHM = dsNCTModDet.Tables[0].Rows[0];
+                // Neither the client's details nor a request were found, so there is nothing to fill.
+                ClearHoldingModeDetails();
+                return;
             }
             string strExported = Convert.ToString(drModHM["sExported"]);
             string strStatus = Convert.ToString(drModHM["nStatus"]);
