@@ -262,9 +262,8 @@ public partial class frmModifyNCTDetails : FT.BasePage
 
     private void BindHoldingModeDetails()
     {
-        // bool1 holds the third applicant's Form60 flag and bool2 the second applicant's.
-        bool bool1 = false;
-        bool bool2 = false;
+        bool blTrdAppForm60 = false;
+        bool blSecAppForm60 = false;
         UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
         DataSet dsNCTModDet = new DataSet();
 
@@ -302,22 +301,22 @@ public partial class frmModifyNCTDetails : FT.BasePage
                     lblMFSecAppLName.Text = Convert.ToString(drExisHM["Second Applicant LName"]);
                     lblMFSecAppPANNo.Text = Convert.ToString(drExisHM["Second Applicant PAN"]);
 
-                    bool2 = Convert.ToString(drExisHM["Second Applicant Form60"]) != "" ? Convert.ToBoolean(drExisHM["Second Applicant Form60"]) : false;
+                    blSecAppForm60 = Convert.ToString(drExisHM["Second Applicant Form60"]) != "" ? Convert.ToBoolean(drExisHM["Second Applicant Form60"]) : false;
                     // The Form60 Yes/No label is filled only when a second applicant name exists,
                     // so it stays blank for an empty slot.
                     if (lblMFSecAppFName.Text.Trim().Length > 0)
                     {
-                        lblMFSecAppForm60.Text = bool2 == true ? "Yes" : "No";
+                        lblMFSecAppForm60.Text = blSecAppForm60 == true ? "Yes" : "No";
                     }
 
                     lblMFTrdAppFName.Text = Convert.ToString(drExisHM["Third Applicant FName"]);
                     lblMFTrdAppLName.Text = Convert.ToString(drExisHM["Third Applicant LName"]);
                     lblMFTrdAppPANNo.Text = Convert.ToString(drExisHM["Third Applicant PAN"]);
 
-                    bool1 = Convert.ToString(drExisHM["Third Applicant Form60"]) != "" ? Convert.ToBoolean(drExisHM["Third Applicant Form60"]) : false;
+                    blTrdAppForm60 = Convert.ToString(drExisHM["Third Applicant Form60"]) != "" ? Convert.ToBoolean(drExisHM["Third Applicant Form60"]) : false;
                     if (lblMFTrdAppFName.Text.Trim().Length > 0)
                     {
-                        lblMFTrdAppForm60.Text = bool1 == true ? "Yes" : "No";
+                        lblMFTrdAppForm60.Text = blTrdAppForm60 == true ? "Yes" : "No";
                     }
                 }
             }
