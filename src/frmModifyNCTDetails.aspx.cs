@@ -470,19 +470,19 @@ public partial class frmModifyNCTDetails : FT.BasePage
             DataSet dsNCTModDet = (DataSet)Session["NCTBankProduct"];
             string strExported = string.Empty;
             // -1 is the "no request" value. GetNCTStatus maps it to "New".
-            int strStatus = -1;
+            int nStatus = -1;
             hdnDefaultBk.Value = "";
             if (dsNCTModDet != null && dsNCTModDet.Tables.Count > 1 && dsNCTModDet.Tables[0].Rows.Count > 0)
             {
                 if (dsNCTModDet.Tables[1].Rows.Count > 0)
                 {
                     strExported = Convert.ToString(dsNCTModDet.Tables[1].Rows[0]["sExported"]);
-                    strStatus = Convert.ToInt32(dsNCTModDet.Tables[1].Rows[0]["nStatus"]);
+                    nStatus = Convert.ToInt32(dsNCTModDet.Tables[1].Rows[0]["nStatus"]);
                     lblRejReason.Text = Convert.ToString(dsNCTModDet.Tables[1].Rows[0]["Remarks"]);
                     SetNCTId(Convert.ToString(dsNCTModDet.Tables[1].Rows[0]["nNCTId"]));
                     // Status 3 is "Accepted". A closed request is not edited again, so the id is
                     // reset and the pending default bank is not preselected.
-                    if (strStatus == 3)
+                    if (nStatus == 3)
                     {
                         SetNCTId("-1");
                     }
@@ -501,7 +501,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
                 dv.RowFilter = "sProductType in ('" + ddlProductType.SelectedValue + "')";
                 gvBankDetails.DataSource = dv.ToTable();
 
-                if (strExported == "Y" && strStatus == 2)
+                if (strExported == "Y" && nStatus == 2)
                 {
                     btnSubmitBkDet.Enabled = false;
                 }
@@ -525,7 +525,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
             }
             // This runs in both branches. With no request row it shows "New" and resets the
             // controls through ShowControlsByStatus.
-            lblCRStatus.Text = GetNCTStatus(strStatus);
+            lblCRStatus.Text = GetNCTStatus(nStatus);
             gvBankDetails.DataBind();
         }
         catch (Exception ex)
@@ -923,8 +923,8 @@ public partial class frmModifyNCTDetails : FT.BasePage
 
         if (dsUnitDet.Tables.Count > 0 && dsUnitDet.Tables[0].Rows.Count > 0)
         {
-            string strNCTStatus = Convert.ToString(dsUnitDet.Tables[0].Rows[0]["nStatus"]);
-            lblCRStatus.Text = GetNCTStatus(Convert.ToInt32(strNCTStatus));
+            string strStatus = Convert.ToString(dsUnitDet.Tables[0].Rows[0]["nStatus"]);
+            lblCRStatus.Text = GetNCTStatus(Convert.ToInt32(strStatus));
             lblRejReason.Text = Convert.ToString(dsUnitDet.Tables[0].Rows[0]["Remarks"]);
             SetNCTId(Convert.ToString(dsUnitDet.Tables[0].Rows[0]["nNCTId"]));
 
