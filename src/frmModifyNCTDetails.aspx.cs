@@ -718,8 +718,8 @@ public partial class frmModifyNCTDetails : FT.BasePage
         GenericResponse gResponse = new GenericResponse();
 
         gResponse = userNCT.SaveNCTNominationDetails(txtMFNomineeFName.Text.Trim().ToUpper(), txtMFNomineeLName.Text.Trim().ToUpper(), txtMFNomineeRelation.Text.Trim().ToUpper(),
-            txtMFNomPANNo.Text.Trim().ToUpper(), Convert.ToString(txtMFNomineeDOB.Value), txtMFNomineeAdd.Text.Trim().ToUpper(), Convert.ToString(txtNomDate.Value),
-            txtMFGuardianFName.Text.Trim().ToUpper(), txtMFGuardianLName.Text.Trim().ToUpper(), txtMFGuardianPANNo.Text.Trim().ToUpper(), Convert.ToString(txtMFGuardianDOB.Value),
+            txtMFNomPANNo.Text.Trim().ToUpper(), txtMFNomineeDOB.Value, txtMFNomineeAdd.Text.Trim().ToUpper(), txtNomDate.Value,
+            txtMFGuardianFName.Text.Trim().ToUpper(), txtMFGuardianLName.Text.Trim().ToUpper(), txtMFGuardianPANNo.Text.Trim().ToUpper(), txtMFGuardianDOB.Value,
             txtMFGuardianAdd.Text.Trim().ToUpper());
 
 
@@ -1268,12 +1268,12 @@ public partial class frmModifyNCTDetails : FT.BasePage
                         // An empty Type gives -1, which BindGeneralDetails treats as the default
                         // first view with no data bound.
                         int nValue = Request.QueryString["Type"] != "" ? Convert.ToInt32(Request.QueryString["Type"]) : -1;
-                        ClientIdSearchUC.ClientId = Convert.ToString(Request.QueryString["UserId"]);
-                        ClientIdSearchUC.GroupId = Convert.ToString(Request.QueryString["GroupId"]);
+                        ClientIdSearchUC.ClientId = Request.QueryString["UserId"];
+                        ClientIdSearchUC.GroupId = Request.QueryString["GroupId"];
                         // Setting this to a type filtered out by GetNCTTypes throws, and the error
                         // ends up in the outer catch.
-                        ddlNCTType.SelectedValue = Convert.ToString(Request.QueryString["Type"]);
-                        BindGeneralDetails(nValue, Convert.ToString(Request.QueryString["UserId"]));
+                        ddlNCTType.SelectedValue = Request.QueryString["Type"];
+                        BindGeneralDetails(nValue, Request.QueryString["UserId"]);
                     }
                 }
             }
@@ -1401,7 +1401,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
 
                 rdo = (RadioButton)e.Row.FindControl("rdoDefaultBank");
                 // The script receives the row index plus 2, so the first data row passes "2".
-                rdo.Attributes.Add("onclick", "javascript:funcSetDefaultCheck('" + Convert.ToInt32(e.Row.RowIndex + 2) + "');");
+                rdo.Attributes.Add("onclick", "javascript:funcSetDefaultCheck('" + (e.Row.RowIndex + 2) + "');");
 
                 // The hidden value is written only in the branches above, and an empty value
                 // cannot be parsed as a boolean.
@@ -1438,7 +1438,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
             if (e.Row.RowType == DataControlRowType.DataRow)
             {
                 rdoNormal = (RadioButton)e.Row.FindControl("rdblUnitOption");
-                rdoNormal.Attributes.Add("onclick", "JavaScript:funcSetDividentCheck('" + Convert.ToInt32(e.Row.RowIndex + 2) + "');");
+                rdoNormal.Attributes.Add("onclick", "JavaScript:funcSetDividentCheck('" + (e.Row.RowIndex + 2) + "');");
             }
 
             if (e.Row.RowType == DataControlRowType.Header)
@@ -1551,9 +1551,9 @@ public partial class frmModifyNCTDetails : FT.BasePage
                 string strOptCode = Convert.ToString(gvNCTUnitHoldings.DataKeys[Convert.ToInt32(e.CommandArgument)].Values["sOptionCode"]);
                 // Cells 3, 7 and 6 hold the scheme name, folio and dividend option. Reordering the
                 // grid columns changes what is read here.
-                string strExisSchName = Convert.ToString(gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[3].Text);
-                string strExisFolioNo = Convert.ToString(gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[7].Text);
-                string strExisDivOpt = Convert.ToString(gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[6].Text);
+                string strExisSchName = gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[3].Text;
+                string strExisFolioNo = gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[7].Text;
+                string strExisDivOpt = gvNCTUnitHoldings.Rows[Convert.ToInt32(e.CommandArgument)].Cells[6].Text;
                 hdnExisSchCode.Value = strSchCode;
                 hdnExisOpCode.Value = strOptCode;
                 lblExisSchemeName.Text = strExisSchName;
