@@ -83,8 +83,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
     private DataTable GetNCTTypes()
     {
         UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
-        DataTable dtNCTTypes = new DataTable();
-        dtNCTTypes = userNCT.GetMasterNCTTypes().Tables[0];
+        DataTable dtNCTTypes = userNCT.GetMasterNCTTypes().Tables[0];
 
         DataView dvNCT = new DataView(dtNCTTypes);
         bool blMF = false;
@@ -265,7 +264,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
         bool blTrdAppForm60 = false;
         bool blSecAppForm60 = false;
         UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
-        DataSet dsNCTModDet = new DataSet();
 
         if (GenericConfigManager.IsAdminUser)
         {
@@ -279,7 +277,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
         }
         userNCT.strModifiedBy = _strUserId;
 
-        dsNCTModDet = userNCT.GetNCTHoldingModeDetails();
+        DataSet dsNCTModDet = userNCT.GetNCTHoldingModeDetails();
 
         // Table 0 holds the client's current details and the optional table 1 holds the latest
         // change request. When table 1 has no row, the current details also seed the edit form.
@@ -404,7 +402,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
         try
         {
             UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
-            DataSet dsNCTModDet = new DataSet();
 
             if (GenericConfigManager.IsAdminUser)
             {
@@ -421,7 +418,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
             // twice.
             ddlProductType.Items.Clear();
 
-            dsNCTModDet = userNCT.GetNCTBankDetails();
+            DataSet dsNCTModDet = userNCT.GetNCTBankDetails();
             // The whole bank dataset is kept in session because btnSubmitProductType_Click filters
             // it again on a later postback without another database call.
             Session.Add("NCTBankProduct", dsNCTModDet);
@@ -558,8 +555,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
         // The request status value sent is 0 when the client has the product with id "2" and 1
         // otherwise. It is taken from the hidden field set during the search or type load.
         userNCT.nNCTStatus = Convert.ToBoolean(hdnIsMFAllowed.Value) == true ? 0 : 1;
-        GenericResponse gResponse = new GenericResponse();
-        gResponse = userNCT.SaveBankDefaultModeDetails(strBankId, strAccNo, bDefault, sProductType);
+        GenericResponse gResponse = userNCT.SaveBankDefaultModeDetails(strBankId, strAccNo, bDefault, sProductType);
         if (gResponse.ResponseStatus)
         {
             // Reloads the banks after a successful save. Session "NCTBankProduct" and the product
@@ -594,7 +590,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
     private void BindNomineeDetails()
     {
         UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
-        DataSet dsNomDet = new DataSet();
 
         if (GenericConfigManager.IsAdminUser)
         {
@@ -607,7 +602,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
             userNCT.strGroupId = _strGroupId;
         }
         userNCT.strModifiedBy = _strUserId;
-        dsNomDet = userNCT.GetNCTNomineeDetails();
+        DataSet dsNomDet = userNCT.GetNCTNomineeDetails();
 
         if (dsNomDet != null && dsNomDet.Tables.Count > 0)
         {
@@ -615,9 +610,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
             DataTable dtNomDet = null;
             if (dsNomDet.Tables[0].Rows.Count > 0)
             {
-                dtNomDet = new DataTable();
-                // The new DataTable is replaced at once. dtNomDet ends up as the table the dataset
-                // returned.
                 dtNomDet = dsNomDet.Tables[0];
 
                 DataRow drExisNom = dtNomDet.Rows[0];
@@ -639,7 +631,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
             // current nominee details are shown for editing.
             if (dsNomDet.Tables.Count > 1 && dsNomDet.Tables[1].Rows.Count > 0)
             {
-                dtNomDet = new DataTable();
                 dtNomDet = dsNomDet.Tables[1];
 
             }
@@ -715,9 +706,8 @@ public partial class frmModifyNCTDetails : FT.BasePage
         userNCT.strModifiedBy = _strUserId;
         userNCT.nNCTId = _nNCTId;
         userNCT.nNCTStatus = Convert.ToBoolean(hdnIsMFAllowed.Value) == true ? 0 : 1;
-        GenericResponse gResponse = new GenericResponse();
 
-        gResponse = userNCT.SaveNCTNominationDetails(txtMFNomineeFName.Text.Trim().ToUpper(), txtMFNomineeLName.Text.Trim().ToUpper(), txtMFNomineeRelation.Text.Trim().ToUpper(),
+        GenericResponse gResponse = userNCT.SaveNCTNominationDetails(txtMFNomineeFName.Text.Trim().ToUpper(), txtMFNomineeLName.Text.Trim().ToUpper(), txtMFNomineeRelation.Text.Trim().ToUpper(),
             txtMFNomPANNo.Text.Trim().ToUpper(), txtMFNomineeDOB.Value, txtMFNomineeAdd.Text.Trim().ToUpper(), txtNomDate.Value,
             txtMFGuardianFName.Text.Trim().ToUpper(), txtMFGuardianLName.Text.Trim().ToUpper(), txtMFGuardianPANNo.Text.Trim().ToUpper(), txtMFGuardianDOB.Value,
             txtMFGuardianAdd.Text.Trim().ToUpper());
@@ -743,7 +733,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
     private void BindContactDetails()
     {
         UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
-        DataSet dsConDet = new DataSet();
 
         if (GenericConfigManager.IsAdminUser)
         {
@@ -757,8 +746,8 @@ public partial class frmModifyNCTDetails : FT.BasePage
         }
         userNCT.strModifiedBy = _strUserId;
 
-        dsConDet = userNCT.GetNCTContactDetails();
-        DataTable dtConDet = new DataTable();
+        DataSet dsConDet = userNCT.GetNCTContactDetails();
+        DataTable dtConDet;
 
         if (dsConDet != null && dsConDet.Tables.Count > 0)
         {
@@ -782,7 +771,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
 
             if (dsConDet.Tables.Count > 1 && dsConDet.Tables[1].Rows.Count > 0)
             {
-                dtConDet = new DataTable();
                 dtConDet = dsConDet.Tables[1];
             }
             else
@@ -858,11 +846,10 @@ public partial class frmModifyNCTDetails : FT.BasePage
             userNCT.strModifiedBy = _strUserId;
             userNCT.nNCTId = _nNCTId;
             userNCT.nNCTStatus = Convert.ToBoolean(hdnIsMFAllowed.Value) == true ? 0 : 1;
-            GenericResponse gResponse = new GenericResponse();
 
             // Phone, PIN, mobile and fax are sent as typed. Only the address lines are trimmed and
             // upper-cased, and the email is trimmed.
-            gResponse = userNCT.SaveNCTContactDetails(txtAdd1.Text.Trim().ToUpper(), txtAdd2.Text.Trim().ToUpper(), txtAdd3.Text.Trim().ToUpper(), ddlCity.SelectedValue,
+            GenericResponse gResponse = userNCT.SaveNCTContactDetails(txtAdd1.Text.Trim().ToUpper(), txtAdd2.Text.Trim().ToUpper(), txtAdd3.Text.Trim().ToUpper(), ddlCity.SelectedValue,
                 ddlState.SelectedValue, txtPhone.Text, txtPINCode.Text, txtMobileNo.Text, txtEmail.Text.Trim(), txtFax.Text, ddlTaxStatus.SelectedValue);
 
             if (gResponse.ResponseStatus == true)
@@ -941,7 +928,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
                 nDivTran = Convert.ToInt32(this.ViewState["DivTransType"]);
                 this.ViewState.Remove("DivTransType");
             }
-            blDivTransType = nDivTran > 0 ? true : false;
+            blDivTransType = nDivTran > 0;
 
             // The client confirm script receives "True" or "False" (bool.ToString), depending on
             // whether the holding's SysCount was above zero.
@@ -984,8 +971,7 @@ public partial class frmModifyNCTDetails : FT.BasePage
         // Unlike the other saves, the dividend request is always sent with status 0, whatever the
         // product setting.
         userNCT.nNCTStatus = 0;
-        GenericResponse gResponse = new GenericResponse();
-        gResponse = userNCT.SaveNCTDividendDetails(Convert.ToInt32(strModSchemeCode), Convert.ToInt32(strExisSchemeCode), Convert.ToInt32(strExisExchCode),
+        GenericResponse gResponse = userNCT.SaveNCTDividendDetails(Convert.ToInt32(strModSchemeCode), Convert.ToInt32(strExisSchemeCode), Convert.ToInt32(strExisExchCode),
             strExisFolioNo);
 
         if (gResponse.ResponseStatus == true)
@@ -1581,7 +1567,6 @@ public partial class frmModifyNCTDetails : FT.BasePage
     {
         try
         {
-            UserNCTDetails userNCT = new UserNCTDetails(_strConnString);
             string strModSchCode;
             RadioButton rdblUnitOption;
             foreach (GridViewRow gridRow in gvUnitDetails.Rows)
